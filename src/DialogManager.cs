@@ -144,6 +144,7 @@ public class DialogManager : MonoBehaviour
 
     private IEnumerator DisplayMonolog (Monolog monolog)
     {
+        currentMonolog = monolog;
         int i = 0;
         while (i < monolog.lines.Length)
         {
@@ -153,6 +154,7 @@ public class DialogManager : MonoBehaviour
             i++;
         }
 
+        currentMonolog = null;
         if (callback != null)
         {
             callback();

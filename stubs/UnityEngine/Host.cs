@@ -56,7 +56,7 @@ namespace UnityEngine
                 }
             }
             Each("FixedUpdate");
-            foreach (Rigidbody2D body in Objects.Where(g => g.activeSelf).SelectMany(g => g._components).OfType<Rigidbody2D>().ToList())
+            foreach (Rigidbody2D body in Active<Rigidbody2D>())
             {
                 if (!body.isKinematic)
                 {
@@ -231,6 +231,11 @@ namespace UnityEngine
             coroutine.Frame = _frame;
             coroutine.Until = coroutine.Body.Current is WaitForSeconds wait ? Time.fixedTime + wait.seconds : 0;
         }
+
+        /// <summary>
+        /// The components of type T on active objects, in creation order.
+        /// </summary>
+        internal static List<T> Active<T>() => Objects.Where(g => g.activeSelf).SelectMany(g => g._components).OfType<T>().ToList();
 
         private static List<MonoBehaviour> Behaviours() => Objects.SelectMany(g => g._components).OfType<MonoBehaviour>().ToList();
 

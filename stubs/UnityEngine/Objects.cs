@@ -57,7 +57,7 @@ namespace UnityEngine
 
         public static T FindObjectOfType<T>() where T : Object
         {
-            return Host.Objects.Where(g => g.activeSelf).SelectMany(g => g._components).OfType<T>().FirstOrDefault();
+            return Host.Active<T>().FirstOrDefault();
         }
     }
 

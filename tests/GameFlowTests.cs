@@ -39,7 +39,6 @@ public class GameFlowTests
         Assert.Equal($"{secondary} #{secondaryMonolog}", Play.Subtitle);
 
         Play.Load(scene, skipOpening: true);
-        Host.Frame();
         Assert.Null(GameObject.Find("Fade"));
         Assert.Equal("", Play.Subtitle);
     }
@@ -57,7 +56,6 @@ public class GameFlowTests
     public void Level01NarratesEachTriggerAndCountsWrongWalks()
     {
         Play.Load("Level01", skipOpening: true);
-        Host.Frame();
         Play.Narration("Level01", ("PlayerWalkedLeft", 2));
         Assert.Equal(MovementDirection.BothWays, Rules.GetMovementDirection);
         foreach ((string trigger, int monolog) in new[] { ("PlayerWalkedFurtherLeft", 3), ("PlayerWalkedLeftAchievement", 4), ("PlayerWalkedLeftFinal", 5) })
@@ -78,7 +76,6 @@ public class GameFlowTests
         foreach ((string[] wrongWalks, string next) in new[] { (new[] { "PlayerWalkedLeft" }, "Level01b"), (new[] { "PlayerWalkedLeft", "PlayerWalkedLeftFinal" }, "Level02") })
         {
             Play.Load("Level01", skipOpening: true);
-            Host.Frame();
             foreach (string trigger in wrongWalks)
             {
                 Play.Trigger(trigger);
@@ -242,7 +239,6 @@ public class GameFlowTests
     public void Level04NarratesEachTrigger()
     {
         Play.Load("Level04", skipOpening: true);
-        Host.Frame();
         Play.Narration("Level04", ("NiceTry", 2), ("Instructions", 3), ("GetReadyToJump", 4), ("WellJumped", 14),
             ("IsntThisNice", 5), ("LeftTwist", 9), ("Left4b", 10), ("YouMadeIt", 16));
     }
@@ -251,7 +247,6 @@ public class GameFlowTests
     public void Level04TwistTurnsGravityUpAndBack()
     {
         Play.Load("Level04", skipOpening: true);
-        Host.Frame();
         Transform player = GameObject.Find("Player").transform;
         Play.Narration("Level04", ("PreTwist", 6));
         Assert.Equal(new Vector2(0, 9.81f), Physics2D.gravity);
@@ -267,7 +262,6 @@ public class GameFlowTests
         foreach ((bool crossed, int monolog, float x) in new[] { (false, 13, 23f), (true, 18, 53f) })
         {
             Play.Load("Level04", skipOpening: true);
-            Host.Frame();
             if (crossed)
             {
                 Play.Narration("Level04", ("IsntThisNice", 5));
@@ -281,7 +275,6 @@ public class GameFlowTests
     public void Level04GoodbyeFadesOutToTheMenu()
     {
         Play.Load("Level04", skipOpening: true);
-        Host.Frame();
         Play.Trigger("Goodbye");
         Assert.Equal(MovementDirection.NoWays, Rules.GetMovementDirection);
         Host.Run(2.6f);
@@ -293,7 +286,6 @@ public class GameFlowTests
         Assert.Equal("Main", Play.Scene);
 
         Play.Load("Level04", skipOpening: true);
-        Host.Frame();
         Play.Trigger("AiWin");
         Host.Frame();
         Assert.Equal("Level04b", Play.Scene);

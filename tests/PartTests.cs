@@ -14,7 +14,6 @@ public class PartTests
     private static GameObject LoadPlayer()
     {
         Play.Load("Level01", skipOpening: true);
-        Host.Frame();
         return GameObject.Find("Player");
     }
 

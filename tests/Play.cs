@@ -16,7 +16,8 @@ public static class Play
     public static StringWriter Output;
 
     /// <summary>
-    /// Returns after the loading frame, before the scene's Start.
+    /// Returns after the loading frame, before the scene's Start; with skipOpening, after the
+    /// level's Start with DEBUGSKIP set.
     /// </summary>
     public static void Load(string scene, bool skipOpening = false)
     {
@@ -28,6 +29,7 @@ public static class Play
         if (skipOpening)
         {
             Host.Set(Find<MonoBehaviour>(scene), "DEBUGSKIP", true);
+            Host.Frame();
         }
     }
 

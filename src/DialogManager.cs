@@ -109,8 +109,6 @@ public class DialogManager : MonoBehaviour
     /// </summary>
     public bool TriggerMonolog(int index, System.Action cb = null)
     {
-        callback = cb;
-
         if (monologs.Length <= index)
         {
             Debug.LogError("Monolog not found");
@@ -135,6 +133,7 @@ public class DialogManager : MonoBehaviour
         // Starts only when nothing is tracked as running, or a higher priority cleared it.
         if (currentMonolog == null)
         {
+            callback = cb;
             StopAllCoroutines();
             StartCoroutine("DisplayMonolog", monologs[index]);
         }

@@ -63,8 +63,8 @@ public class Platform : MonoBehaviour
     {
         if (shouldMove)
         {
-            // _currentTime is the time since StartMoving divided by _speed, so a larger _speed
-            // moves slower. With _speed 2 it reaches 1 after 2 s.
+            // _currentTime is the time since the current leg began divided by _speed, so a larger
+            // _speed moves slower. With _speed 2 it reaches 1 after 2 s.
             _currentTime = (Time.fixedTime - _startTime) / _speed;
 
             _currentPosition = Vector2.Lerp(_previousPosition, _nextPosition, _currentTime);
@@ -72,6 +72,7 @@ public class Platform : MonoBehaviour
 
             if (_currentTime >= 1)
             {
+                _startTime = Time.fixedTime;
                 GetNextPosition();
             }
         }
@@ -108,7 +109,7 @@ public class Platform : MonoBehaviour
     }
 
     /// <summary>
-    /// Timing counts from the fixed time of this call.
+    /// The first leg counts from the fixed time of this call.
     /// </summary>
     public void StartMoving()
     {

@@ -17,6 +17,6 @@ public class Rotate : MonoBehaviour
     {
         rotation = transform.localRotation.eulerAngles;
         rotation.z += speed * Time.deltaTime;
-        transform.rotation = Quaternion.Euler(rotation);
+        transform.localRotation = Quaternion.Euler(rotation);
     }
 }

@@ -187,9 +187,13 @@ public class PartTests
         Assert.True(dialog.TriggerMonolog(3));
         Host.Run(0.5f);
         Assert.Equal("Level01 #0", Play.Subtitle);
-        Assert.True(dialog.TriggerMonolog(2));
+        bool called = false;
+        Assert.True(dialog.TriggerMonolog(2, () => called = true));
         Host.Run(0.5f);
         Assert.Equal("Level01 #2", Play.Subtitle);
+        Assert.True(dialog.TriggerMonolog(1));
+        Host.Run(2.5f);
+        Assert.True(called);
     }
 
     [Fact]
@@ -262,6 +266,7 @@ public class PartTests
         Assert.True(top >= 0);
         Assert.Contains(-1, heights.Skip(top));
         Assert.All(heights, y => Assert.InRange(y, -1, 3));
+        Assert.All(heights.Zip(heights.Skip(1), (a, b) => Mathf.Abs(b - a)), step => Assert.True(step < 0.1f));
     }
 
     [Fact]

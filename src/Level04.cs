@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using System;
 using UnityEngine.UI;
 using System.Collections;
 
@@ -33,11 +32,11 @@ public class Level04 : MonoBehaviour
             RuleManager.Instance.SetTextColorInverted(true);
             if (isSecondaryFinalLevel)
             {
-                DialogManager.instance.TriggerMonolog(17, new Action(WakeUp));
+                DialogManager.instance.TriggerMonolog(17, WakeUp);
             }
             else
             {
-                DialogManager.instance.TriggerMonolog(0, new Action(WakeUp));
+                DialogManager.instance.TriggerMonolog(0, WakeUp);
             }
         }
 
@@ -66,7 +65,7 @@ public class Level04 : MonoBehaviour
             fade.color = c;
             yield return null;
         }
-        DialogManager.instance.TriggerMonolog(1, new Action(EnableWalking));
+        DialogManager.instance.TriggerMonolog(1, EnableWalking);
     }
 
     public void EnableWalking()
@@ -76,27 +75,27 @@ public class Level04 : MonoBehaviour
 
     public void NiceTry()
     {
-        DialogManager.instance.TriggerMonolog(2, null);
+        DialogManager.instance.TriggerMonolog(2);
     }
 
     public void Instructions()
     {
-        DialogManager.instance.TriggerMonolog(3, null);
+        DialogManager.instance.TriggerMonolog(3);
     }
 
     public void GetReadyToJump()
     {
-        DialogManager.instance.TriggerMonolog(4, null);
+        DialogManager.instance.TriggerMonolog(4);
     }
 
     public void WellJumped()
     {
-        DialogManager.instance.TriggerMonolog(14, null);
+        DialogManager.instance.TriggerMonolog(14);
     }
 
     public void IsntThisNice()
     {
-        DialogManager.instance.TriggerMonolog(5, null);
+        DialogManager.instance.TriggerMonolog(5);
         // From here on, falls respawn the player past the gap instead of before it.
         crossedGap = true;
     }
@@ -104,7 +103,7 @@ public class Level04 : MonoBehaviour
     public void PreTwist()
     {
         // Gravity flips only once monolog 6 has finished.
-        DialogManager.instance.TriggerMonolog(6, new Action(ChangeGravity));
+        DialogManager.instance.TriggerMonolog(6, ChangeGravity);
     }
 
     private void ChangeGravity()
@@ -114,33 +113,33 @@ public class Level04 : MonoBehaviour
 
     public void DuringTwist()
     {
-        DialogManager.instance.TriggerMonolog(7, null);
+        DialogManager.instance.TriggerMonolog(7);
     }
 
     public void EndTwist()
     {
-        DialogManager.instance.TriggerMonolog(8, null);
+        DialogManager.instance.TriggerMonolog(8);
         RuleManager.Instance.UseNormalGravity(true);
     }
 
     public void LeftTwist()
     {
-        DialogManager.instance.TriggerMonolog(9, null);
+        DialogManager.instance.TriggerMonolog(9);
     }
 
     public void Left4b()
     {
-        DialogManager.instance.TriggerMonolog(10, null);
+        DialogManager.instance.TriggerMonolog(10);
     }
 
     public void YouMadeIt()
     {
-        DialogManager.instance.TriggerMonolog(16, null);
+        DialogManager.instance.TriggerMonolog(16);
     }
 
     public void Goodbye()
     {
-        DialogManager.instance.TriggerMonolog(11, new Action(PostGoodbye));
+        DialogManager.instance.TriggerMonolog(11, PostGoodbye);
         // Movement locks at once, while the monolog plays. The fade-out waits for the monolog's
         // callback.
         RuleManager.Instance.SetMovementDirection(MovementDirection.NoWays);
@@ -159,12 +158,12 @@ public class Level04 : MonoBehaviour
 
         if (crossedGap)
         {
-            DialogManager.instance.TriggerMonolog(18, null);
+            DialogManager.instance.TriggerMonolog(18);
             player.transform.localPosition = new Vector3(53, -2, 0);
         }
         else
         {
-            DialogManager.instance.TriggerMonolog(13, null);
+            DialogManager.instance.TriggerMonolog(13);
             player.transform.localPosition = new Vector3(23, -2, 0);
         }
     }
@@ -191,7 +190,7 @@ public class Level04 : MonoBehaviour
         }
         RuleManager.Instance.SetTextColorInverted(true);
         // The Main scene loads only after the closing monolog ends.
-        DialogManager.instance.TriggerMonolog(15, new Action(Reset));
+        DialogManager.instance.TriggerMonolog(15, Reset);
     }
 
     private void Reset()
